@@ -15,8 +15,7 @@ public static class Scenes
     {
         if (scene == "Menu")
         {
-            PhotonManager manager = Add<PhotonManager>(New("PhotonManager"), "region", "eu");
-            Set(manager, "inputName", Add<InputField>(New("InputName")));
+            Add<PhotonManager>(New("PhotonManager"), "region", "eu", "inputName", Add<InputField>(New("InputName")));
             Add<MenuGun>(New("MenuGun"));
             return;
         }

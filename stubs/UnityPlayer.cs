@@ -27,7 +27,7 @@ public static class UnityPlayer
             switch (word[0])
             {
                 case "player": game = World.all.FirstOrDefault(w => w.number == xy[0]) ?? Open((int)xy[0]); break;
-                case "type": game.Live.Select(o => o.GetComponent<InputField>()).First(f => f != null).text = rest; break;
+                case "type": game.Live.Select(o => o.GetComponent<InputField>()).FirstOrDefault(f => f != null)?.text = rest; break;
                 case "click": game.Live.SelectMany(o => o.comps.OfType<MonoBehaviour>()).FirstOrDefault(b => b.enabled && b.GetType().GetMethod(rest) != null)?.Send(rest); break;
                 case "hold": game.held.Add(Enum.Parse<KeyCode>(rest)); game.fresh.Add(Enum.Parse<KeyCode>(rest)); break;
                 case "release": game.held.Remove(Enum.Parse<KeyCode>(rest)); break;
