@@ -225,7 +225,8 @@ namespace UnityEngine
 
         internal IEnumerable<GameObject> Live => objects.Where(o => o.activeInHierarchy);
         List<MonoBehaviour> Scripts(bool started) => Live.SelectMany(o => o.comps.OfType<MonoBehaviour>()).Where(b => b.enabled && b.started == started).ToList();
-        void Each(string message) => Scripts(true).ForEach(b => { if (b.enabled && b.gameObject.activeInHierarchy) b.Send(message); });
+        static bool Runs(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
+        void Each(string message) => Scripts(true).ForEach(b => { if (Runs(b)) b.Send(message); });
 
         internal void Run(MonoBehaviour owner, IEnumerator routine)
         {
@@ -240,7 +241,7 @@ namespace UnityEngine
             PhotonNetwork.Dispatch();
             for (List<MonoBehaviour> todo; (todo = Scripts(false)).Count > 0;)
                 foreach (MonoBehaviour b in todo)
-                    if (!b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; b.Send("Start"); }
+                    if (!b.started && Runs(b)) { b.started = true; b.Send("Start"); }
             Each("Update");
             var due = routines.Where(r => r.due <= time + 1e-4).ToList();
             routines = routines.Except(due).ToList();
