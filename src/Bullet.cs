@@ -45,12 +45,10 @@ public class Bullet : MonoBehaviour
         // Only Wall and Player tags end the bullet; other triggers are passed through.
         if (collision.CompareTag("Wall") || collision.CompareTag("Player"))
         {
-            // Compares the GameObject name, so a spawned clone must still be named exactly
-            // "Grenade" for the explosion to occur.
-            if(this.name=="Grenade")
+            // Compares the start of the GameObject name, as a spawned clone is named "Grenade(Clone)".
+            if(this.name.StartsWith("Grenade"))
             {
-                Instantiate(explosion, transform.position, transform.rotation);
-                PhotonNetwork.Instantiate(explosion.name,Vector3.zero,Quaternion.identity);
+                PhotonNetwork.Instantiate(explosion.name,transform.position,transform.rotation);
             }
             PhotonNetwork.Destroy(gameObject);
         }

@@ -76,8 +76,8 @@ public class GameTests
         Assert.Equal(3, Count(output, "AKBullet ("));
         output = Run("click SaveGrenade\n" + Join + "mouse 960 1080\nwait 0.05\n" + Shoot + "wait 0.5\nshow");
         Assert.DoesNotContain("Grenade (", output);
-        Assert.Equal(2, Count(output, "Explosion ("));
-        Assert.Contains("Explosion (0.00, 0.00, 0.00)\n", output);
+        Assert.Equal(1, Count(output, "Explosion ("));
+        Assert.DoesNotContain("Explosion (0.00, 0.00, 0.00)\n", output);
     }
 
     [Fact]
