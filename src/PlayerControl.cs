@@ -90,10 +90,10 @@ public class PlayerControl : MonoBehaviour
             health += regenSpeed;
             textHealth.text = "HP: " + health;
         }
-        // Clamps overshoot from regeneration back to 100, regardless of maxHealth.
+        // Clamps overshoot from regeneration back to maxHealth.
         if (health > maxHealth)
         {
-            health = 100f;
+            health = maxHealth;
             textHealth.text = "HP: " + health;
         }
 
