@@ -28,6 +28,6 @@ public class CameraMove : MonoBehaviour
     void Update()
     {
         // Copies the full position, including z, from the target every frame.
-        gameObject.transform.position = target.transform.position; 
+        transform.position = target.position;
     }
 }
