@@ -55,7 +55,7 @@ namespace Photon.Pun
     {
         static Dictionary<string, Room> rooms = new();
         static Dictionary<GameObject, GameObject> originals = new();
-        static Client client => (Client)(World.current.net ??= new Client());
+        static Client client => World.current.net ??= new Client();
 
         public static int SendRate, SerializationRate;
         public static Player LocalPlayer => client.player;

@@ -216,7 +216,7 @@ namespace UnityEngine
         internal Vector2 axis;
         internal Vector3 mouse;
         internal string load;
-        internal object net;
+        internal Client net;
         double time;
         List<(MonoBehaviour owner, IEnumerator routine, double due)> routines = new();
         HashSet<(Collider2D, Collider2D)> touching = new();
